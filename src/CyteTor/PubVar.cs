@@ -220,15 +220,12 @@ namespace CyteTor
         /// <returns></returns>
         public static string GetAppPath()
         {
-            // CodeBase is a file URI; after GetDirectoryName it starts with "file:\", which is cut
-            // off so a plain local path remains.
+            // CodeBase is a file URI; its local path gives the folder as a plain local path.
             string appPath = Assembly.GetExecutingAssembly().GetName().CodeBase.ToString();
-            appPath = Path.GetDirectoryName(appPath);
-            if (LeftStr(appPath, 6).Equals(@"file:\"))
-                appPath = Copy(appPath, 6, appPath.Length);
-            // Always ends with a backslash so callers can append file names directly.
-            if (!RightStr(appPath, 1).Equals(@"\"))
-                appPath += @"\";
+            appPath = Path.GetDirectoryName(new Uri(appPath).LocalPath);
+            // Always ends with the platform's separator so callers can append file names directly.
+            if (!RightStr(appPath, 1).Equals(Path.DirectorySeparatorChar.ToString()))
+                appPath += Path.DirectorySeparatorChar;
             AppPath = appPath;
             return appPath;
         }

@@ -8,7 +8,7 @@ namespace CyteTor
     /// Static helpers that write a DataTable to a new single-sheet Excel workbook through Excel
     /// Interop; each call starts its own Excel instance.
     /// </summary>
-    class dttoexl
+    public class dttoexl
     {
 
         public static void DataTabletoExcel(System.Data.DataTable tmpDataTable, String strFileName)
