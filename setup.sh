@@ -1,9 +1,10 @@
 #!/usr/bin/env bash
 # Installs what building and running need (run once as root; safe to run again): Mono with
-# Windows Forms, libgdiplus, Xvfb, and CUPS with the cups-pdf virtual printer as the default queue.
+# Windows Forms, libgdiplus, a Chinese font for the grid and its print, Xvfb, and CUPS with the
+# cups-pdf virtual printer as the default queue.
 set -eu
 export DEBIAN_FRONTEND=noninteractive
-pkgs="mono-devel libmono-system-windows-forms4.0-cil libgdiplus xvfb xauth cups printer-driver-cups-pdf"
+pkgs="mono-devel libmono-system-windows-forms4.0-cil libgdiplus fonts-wqy-microhei xvfb xauth cups printer-driver-cups-pdf"
 if ! dpkg -s $pkgs >/dev/null 2>&1; then
   apt-get update
   apt-get install -y --no-install-recommends $pkgs
