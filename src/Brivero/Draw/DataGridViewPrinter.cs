@@ -216,9 +216,6 @@ namespace Brivero.Draw
             //获取列最大宽度
             if (!_colWidthFinished)
             {
-                // Setting HasMorePages here means any return before the last row asks for another
-                // page. Only a run that reaches the end of the row loop leaves it unchanged.
-                e.HasMorePages = true;
                 // Column widths come from these sample strings, not from the grid's data. Each is
                 // measured once in the 7pt font, and a cell whose text measures wider is wrapped.
                 // The sample text is never printed.

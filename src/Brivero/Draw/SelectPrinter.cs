@@ -92,6 +92,7 @@ namespace Brivero.Draw
 
                 _printer = new PrintDocument();
                 _printer.PrintPage += new PrintPageEventHandler(_printer_PrintPage);
+                _printer.BeginPrint += new PrintEventHandler(_printer_BeginPrint);
                 dlgPrintPreview2.Document = _printer;
         }
 
@@ -109,6 +110,7 @@ namespace Brivero.Draw
 
             _printer = new PrintDocument();
             _printer.PrintPage += new PrintPageEventHandler(_printer_PrintPage);
+            _printer.BeginPrint += new PrintEventHandler(_printer_BeginPrint);
             dlgPrintPreview2.Document = _printer;
         }
 
@@ -134,9 +136,9 @@ namespace Brivero.Draw
             //在当前页输出页脚
             e.Graphics.DrawLine(new Pen(Brushes.Black), cPrintX, e.MarginBounds.Bottom, e.MarginBounds.Right, e.MarginBounds.Bottom);
 
-            // _currentPageIndex has already been advanced when a page is deferred, so the number
-            // shown is the next page's number.
-            _printString = "第" + _currentPageIndex.ToString() + "页";
+            // _currentPageIndex has already been advanced when the page breaks, so this page's own
+            // number is one less then.
+            _printString = "第" + (e.HasMorePages ? _currentPageIndex - 1 : _currentPageIndex).ToString() + "页";
             _printFont = _gv.Font;
 
             // The page number is drawn one text line below the bottom margin, under the rule line
@@ -146,6 +148,13 @@ namespace Brivero.Draw
             e.Graphics.DrawString(_printString, _printFont, Brushes.Black, 
                 e.MarginBounds.Left + (e.MarginBounds.Width - e.Graphics.MeasureString(_printString, _printFont).Width) * .5f, _printY);
             return _printY;
+        }
+
+        // Each rendering, preview or print, starts at the first selected row on page 1.
+        private void _printer_BeginPrint(object sender, PrintEventArgs e)
+        {
+            _currentPageIndex = 1;
+            _lastPageRowIndex = 0;
         }
 
         //定义打印页面的事件处理

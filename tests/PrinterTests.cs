@@ -1,0 +1,72 @@
+using System;
+using System.Drawing.Printing;
+using System.Linq;
+using System.Windows.Forms;
+using Brivero.Draw;
+using Xunit;
+
+public class PrinterTests
+{
+    int pages;
+
+    float CountPage(PrintPageEventArgs e)
+    {
+        pages++;
+        return 0;
+    }
+
+    static DataGridView ShownGrid(int rows)
+    {
+        DataGridView grid = new DataGridView { Dock = DockStyle.Fill, AllowUserToAddRows = false, SelectionMode = DataGridViewSelectionMode.FullRowSelect };
+        foreach (string title in "姓名 性别 民族 出生日期 身份证号 住址 签发机关 有效期限 照片 刷卡时间".Split(' '))
+            grid.Columns.Add(title, title);
+        for (int i = 0; i < rows; i++)
+            grid.Rows.Add("张三", "男", "汉", "1985-03-12", "110101198503120011", "北京市东城区", "东城分局", "2015.06.01-2035.06.01", "", "2026-12-13 09:15:02");
+        Form form = new Form();
+        form.Controls.Add(grid);
+        form.Show();
+        return grid;
+    }
+
+    /// <summary>
+    /// Opens the print preview, closes it once its pages are drawn, and gives the number of pages.
+    /// </summary>
+    int PreviewPages(Action print)
+    {
+        pages = 0;
+        Timer timer = new Timer { Interval = 200 };
+        timer.Tick += delegate
+        {
+            if (pages == 0)
+                return;
+            timer.Stop();
+            foreach (PrintPreviewDialog dialog in Application.OpenForms.OfType<PrintPreviewDialog>().ToList())
+                dialog.Close();
+        };
+        timer.Start();
+        print();
+        return pages;
+    }
+
+    [Fact]
+    public void GridPrinterBreaksPagesOnlyWhenRowsDoNotFit()
+    {
+        DataGridViewPrinter few = new DataGridViewPrinter(ShownGrid(3)) { HeaderText = "刷卡记录" };
+        few.OnPrintFooter += CountPage;
+        Assert.Equal(1, PreviewPages(few.Print));
+        DataGridViewPrinter many = new DataGridViewPrinter(ShownGrid(100)) { HeaderText = "刷卡记录" };
+        many.OnPrintFooter += CountPage;
+        Assert.Equal(2, PreviewPages(many.Print));
+    }
+
+    [Fact]
+    public void SelectPrinterRendersTheSameSelectedRowsEachTime()
+    {
+        DataGridView grid = ShownGrid(130);
+        grid.SelectAll();
+        SelectPrinter printer = new SelectPrinter(grid) { HeaderText = "刷卡记录" };
+        printer.OnPrintFooter += CountPage;
+        Assert.Equal(2, PreviewPages(printer.Print));
+        Assert.Equal(2, PreviewPages(printer.Print));
+    }
+}
