@@ -61,7 +61,6 @@ namespace Excel
 
         public object this[int row, int column]
         {
-            get { return Rows.TryGetValue(row, out var cells) && cells.TryGetValue(column, out object value) ? value : null; }
             set
             {
                 if (!Rows.ContainsKey(row))
