@@ -357,8 +357,11 @@ namespace Brivero.Draw
                                 // pixel height counts toward the row height, but its width is not
                                 // checked against the column width.
                                 Image bitmap = (Image)row.Cells[col.Index].Value;
-                                e.Graphics.DrawImage(bitmap, cPrintX, printY);
-                                tmpMaxRowHeight = bitmap.Height > tmpMaxRowHeight ? bitmap.Height : tmpMaxRowHeight;
+                                if (bitmap != null)
+                                {
+                                    e.Graphics.DrawImage(bitmap, cPrintX, printY);
+                                    tmpMaxRowHeight = bitmap.Height > tmpMaxRowHeight ? bitmap.Height : tmpMaxRowHeight;
+                                }
                                 cPrintX = cPrintX + _colWidthList[col.Index];
                             }
                             else

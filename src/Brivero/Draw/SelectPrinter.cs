@@ -366,9 +366,12 @@ namespace Brivero.Draw
                                 // and is not scaled to the column width.
                                 Image MyImage = (Image)Row.Cells[col.Index].Value; 
 
-                                e.Graphics.DrawImage(MyImage, _printXX1, _printYY);
+                                if (MyImage != null)
+                                {
+                                    e.Graphics.DrawImage(MyImage, _printXX1, _printYY);
 
-                                imageHeight = MyImage.Height > imageHeight ? MyImage.Height : imageHeight;
+                                    imageHeight = MyImage.Height > imageHeight ? MyImage.Height : imageHeight;
+                                }
 
                                  _printXX1 = _printXX1 + _colWidthList[col.Index];
 
@@ -388,6 +391,7 @@ namespace Brivero.Draw
 
                                     //计算在当前字体下需要输出的字母个数
                                     int kk = (int)Math.Floor(_colWidthList[col.Index] / e.Graphics.MeasureString("是", _printFont).Width);
+                                    if (kk == 0) kk = 1;
 
                                     //逐段打印
                                     while (_printString.Length > 0)
