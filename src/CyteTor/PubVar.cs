@@ -390,7 +390,7 @@ namespace CyteTor
             string Str = SameString(StrFill, Length);
             // Cuts the fill to Length minus the source length, e.g. "7", "0", 2 gives "07"; a
             // source already that long or longer gets no fill.
-            Str = PubVar.Copy(Str, 0, Length - StrSour.Length);
+            Str = PubVar.Copy(Str, 0, Math.Max(Length - StrSour.Length, 0));
             if (Before)
                 return Str + StrSour;
             else

@@ -121,7 +121,7 @@ namespace Brivero.Draw
         private float DataGridViewPrinter_OnPrintFooter(PrintPageEventArgs e)
         {
             
-            e.Graphics.DrawLine(new Pen(Brushes.Black),
+            e.Graphics.DrawLine(Pens.Black,
                 cPrintX,
                 e.MarginBounds.Bottom,
                 e.MarginBounds.Right,
@@ -320,7 +320,7 @@ namespace Brivero.Draw
                 {
                     if (col.Visible)
                     {
-                        e.Graphics.DrawRectangle(new Pen(Brushes.Black),
+                        e.Graphics.DrawRectangle(Pens.Black,
                           cPrintX, printY - 2, _colWidthList[col.Index], maxRowHeight);
                         cPrintX = cPrintX + _colWidthList[col.Index];
                     }
@@ -381,10 +381,10 @@ namespace Brivero.Draw
                                         currenColLines++;
                                         string iter = _printString.Substring(0, len > _printString.Length ? _printString.Length : len);
                                         //解决最后一行可能出现无法写入的情况(超出打印范围啦)
-                                        if (printY + e.Graphics.MeasureString("正", _printFont).Height > e.MarginBounds.Height)
+                                        if (printY + e.Graphics.MeasureString("正", _printFont).Height > e.MarginBounds.Bottom)
                                         {
-                                            e.Graphics.FillRectangle(Brushes.White, DataGridViewPrinter.cPrintX, _printY, e.MarginBounds.Width, e.MarginBounds.Height - _printY);
-                                            e.Graphics.DrawLine(new Pen(Brushes.Black),
+                                            e.Graphics.FillRectangle(Brushes.White, DataGridViewPrinter.cPrintX, _printY, e.MarginBounds.Width, e.MarginBounds.Bottom - _printY);
+                                            e.Graphics.DrawLine(Pens.Black,
                                             DataGridViewPrinter.cPrintX,
                                             _printY, (float)e.MarginBounds.Right,
                                             _printY);
@@ -412,10 +412,10 @@ namespace Brivero.Draw
                                 {
 
                                     //解决最后一行可能出现无法写入的情况(超出打印范围啦)
-                                    if (printY + e.Graphics.MeasureString("正", _printFont).Height > e.MarginBounds.Height)
+                                    if (printY + e.Graphics.MeasureString("正", _printFont).Height > e.MarginBounds.Bottom)
                                     {
-                                        e.Graphics.FillRectangle(Brushes.White, DataGridViewPrinter.cPrintX, _printY, e.MarginBounds.Width, e.MarginBounds.Height - _printY);
-                                        e.Graphics.DrawLine(new Pen(Brushes.Black),
+                                        e.Graphics.FillRectangle(Brushes.White, DataGridViewPrinter.cPrintX, _printY, e.MarginBounds.Width, e.MarginBounds.Bottom - _printY);
+                                        e.Graphics.DrawLine(Pens.Black,
                                         DataGridViewPrinter.cPrintX,
                                         _printY, (float)e.MarginBounds.Right,
                                         _printY);
@@ -447,7 +447,7 @@ namespace Brivero.Draw
                         if (col.Visible)
                         {
                         
-                            e.Graphics.DrawRectangle(new Pen(Brushes.Black),
+                            e.Graphics.DrawRectangle(Pens.Black,
                                  cPrintX, printY - 2, _colWidthList[col.Index], maxRowHeight);
                                    
                             cPrintX = cPrintX + _colWidthList[col.Index];

@@ -134,7 +134,7 @@ namespace Brivero.Draw
         private float DataGridViewPrinter_OnPrintFooter(PrintPageEventArgs e)
         {
             //在当前页输出页脚
-            e.Graphics.DrawLine(new Pen(Brushes.Black), cPrintX, e.MarginBounds.Bottom, e.MarginBounds.Right, e.MarginBounds.Bottom);
+            e.Graphics.DrawLine(Pens.Black, cPrintX, e.MarginBounds.Bottom, e.MarginBounds.Right, e.MarginBounds.Bottom);
 
             // _currentPageIndex has already been advanced when the page breaks, so this page's own
             // number is one less then.
@@ -327,7 +327,7 @@ namespace Brivero.Draw
                 {
                     // Frames start 2 above the text's Y so the box encloses the text drawn at
                     // _printY.
-                    e.Graphics.DrawRectangle(new Pen(Brushes.Black), _printXX, _printY - 2, _colWidthList[col.Index], _printHeadHeight);
+                    e.Graphics.DrawRectangle(Pens.Black, _printXX, _printY - 2, _colWidthList[col.Index], _printHeadHeight);
 
                     _printXX = _printXX + _colWidthList[col.Index];  
                 }
@@ -399,13 +399,13 @@ namespace Brivero.Draw
                                         n++;
 
                                         //如果Y方向越界了, 说明本页已经打印不下了, 需要分配下一页
-                                        if ( _printYY +e.Graphics.MeasureString("正", _printFont).Height  > e.MarginBounds.Height )
+                                        if ( _printYY +e.Graphics.MeasureString("正", _printFont).Height  > e.MarginBounds.Bottom )
                                         {
                                             //补足一定的行
-                                            e.Graphics.FillRectangle(Brushes.White, cPrintX, _printY, e.MarginBounds.Width, e.MarginBounds.Height - _printY);
+                                            e.Graphics.FillRectangle(Brushes.White, cPrintX, _printY, e.MarginBounds.Width, e.MarginBounds.Bottom - _printY);
                                             // A rule line closes the table at the last complete
                                             // row.
-                                            e.Graphics.DrawLine(new Pen(Brushes.Black), cPrintX, _printY, e.MarginBounds.Right, _printY);
+                                            e.Graphics.DrawLine(Pens.Black, cPrintX, _printY, e.MarginBounds.Right, _printY);
                                             // Setting HasMorePages makes PrintDocument raise
                                             // PrintPage again for the next page.
                                             e.HasMorePages = true;
@@ -437,11 +437,11 @@ namespace Brivero.Draw
                                 else
                                 {
                                     //判断如果下一行越界, 则分页处理
-                                    if (_printYY + e.Graphics.MeasureString("正", _printFont).Height  > e.MarginBounds.Height )
+                                    if (_printYY + e.Graphics.MeasureString("正", _printFont).Height  > e.MarginBounds.Bottom )
                                     {
                                         //解决打印边缘出现重影问题
-                                        e.Graphics.FillRectangle(Brushes.White, cPrintX, _printY, e.MarginBounds.Width, e.MarginBounds.Height - _printY);
-                                        e.Graphics.DrawLine(new Pen(Brushes.Black), cPrintX, _printY, e.MarginBounds.Right, _printY);
+                                        e.Graphics.FillRectangle(Brushes.White, cPrintX, _printY, e.MarginBounds.Width, e.MarginBounds.Bottom - _printY);
+                                        e.Graphics.DrawLine(Pens.Black, cPrintX, _printY, e.MarginBounds.Right, _printY);
                                         e.HasMorePages = true;
                                         _currentPageIndex++;
 
@@ -474,7 +474,7 @@ namespace Brivero.Draw
                     if (col.Visible)
                     { 
                         // Cell frames are drawn after the text, once the row height is known.
-                        e.Graphics.DrawRectangle(new Pen(Brushes.Black), _printXX1, _printY - 2, _colWidthList[col.Index], RowHeight);
+                        e.Graphics.DrawRectangle(Pens.Black, _printXX1, _printY - 2, _colWidthList[col.Index], RowHeight);
 
                         _printXX1 = _printXX1 + _colWidthList[col.Index];
                     }
