@@ -9,8 +9,11 @@ if ! dpkg -s $pkgs >/dev/null 2>&1; then
   apt-get update
   apt-get install -y --no-install-recommends $pkgs
 fi
-pgrep -x cupsd >/dev/null || /usr/sbin/cupsd
-for i in $(seq 1 30); do lpstat -r >/dev/null 2>&1 && break; sleep 1; done
+for i in $(seq 1 30); do
+  lpstat -r 2>/dev/null | grep -q 'is running' && break
+  pgrep -x cupsd >/dev/null || /usr/sbin/cupsd
+  sleep 1
+done
 if ! lpstat -p PDF >/dev/null 2>&1; then
   lpadmin -p PDF -v cups-pdf:/ -E -m lsb/usr/cups-pdf/CUPS-PDF_opt.ppd
 fi
