@@ -11,7 +11,7 @@ if ! dpkg -s $pkgs >/dev/null 2>&1; then
 fi
 for i in $(seq 1 30); do
   lpstat -r 2>/dev/null | grep -q 'is running' && break
-  pgrep -x cupsd >/dev/null || /usr/sbin/cupsd
+  pgrep -x -r R,S,D cupsd >/dev/null || /usr/sbin/cupsd
   sleep 1
 done
 if ! lpstat -p PDF >/dev/null 2>&1; then
