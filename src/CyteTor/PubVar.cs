@@ -29,9 +29,9 @@ namespace CyteTor
         public static List<string> strnid = new List<string>();//连续读卡存储nid
         public static string CurrVer = "";       //程序当前版本号
         public static string StrPort = "";       //读卡器当前选择的端口号
-        public static int Autotime = 1;          //读卡器自动读卡时间간격
+        public static int Autotime = 1;          //读卡器自动读卡时间间隔
         public static bool bPrint = false;        //是否切换验证机构进行打印标记
-        public static int AutoBackup = 0;        //数据库自动备份时间間隔
+        public static int AutoBackup = 0;        //数据库自动备份时间间隔
         public static bool bAutoconfig = false;   //是否自动登录交换平台标记
         public static bool bAutoWhiteList = false; //是否自动同步平台白名单机构
         public static DataTable dtfind = null;    //查询身份证有效信息
@@ -221,7 +221,7 @@ namespace CyteTor
         public static string GetAppPath()
         {
             // CodeBase is a file URI; its local path gives the folder as a plain local path.
-            string appPath = Assembly.GetExecutingAssembly().GetName().CodeBase.ToString();
+            string appPath = Assembly.GetExecutingAssembly().GetName().CodeBase;
             appPath = Path.GetDirectoryName(new Uri(appPath).LocalPath);
             // Always ends with the platform's separator so callers can append file names directly.
             if (!RightStr(appPath, 1).Equals(Path.DirectorySeparatorChar.ToString()))
@@ -234,7 +234,7 @@ namespace CyteTor
         #region 获取当前程序的名称
         public static string GetAppName()
         {
-            string appFullName = Assembly.GetExecutingAssembly().GetName().CodeBase.ToString();
+            string appFullName = Assembly.GetExecutingAssembly().GetName().CodeBase;
             appFullName = Path.GetFileName(appFullName);
             AppName = appFullName;
             return appFullName;
@@ -267,11 +267,11 @@ namespace CyteTor
                 IniFile.ZJDY = MyIniFile.ReadValue(@"Para", @"ZJDY");
                 IniFile.DYJ = MyIniFile.ReadValue(@"Para", @"DYJ");
 
-                // A missing key here does not throw from Convert.ToString, so the "YADR-003"
-                // fallback applies only if ReadValue itself throws.
+                // A missing key gives "" and does not throw, so the "YADR-003" fallback applies
+                // only if ReadValue itself throws.
                 try
                 {
-                    YADR = Convert.ToString(MyIniFile.ReadValue(@"Para", @"YADR")); 
+                    YADR = MyIniFile.ReadValue(@"Para", @"YADR");
                 }
                 catch
                 {
@@ -351,16 +351,12 @@ namespace CyteTor
             MemoryStream ms = new MemoryStream(byteArrayIn,0,count);
             // GDI+ needs the source stream to stay open for the bitmap's lifetime, so the stream
             // is not disposed here.
-            Bitmap BitmapReturn = new Bitmap(ms);
-            Image returnImage = BitmapReturn;
-            return returnImage;
+            return new Bitmap(ms);
         }
         public static Image ByteArrayToImage(byte[] byteArrayIn)
         {
             MemoryStream ms = new MemoryStream(byteArrayIn);
-            Bitmap BitmapReturn = new Bitmap(ms);
-            Image returnImage = BitmapReturn;
-            return returnImage;
+            return new Bitmap(ms);
         }
 
 
@@ -431,8 +427,7 @@ namespace CyteTor
         public static string Now()
         {
             string re = "";
-            DateTime t = new DateTime();
-            t = System.DateTime.Now;
+            DateTime t = System.DateTime.Now;
             re = t.Year.ToString();
             // Each part is padded to two digits, e.g. 2024-03-05 09:07:02 gives "20240305090702".
             re = re + FillStringByZero(t.Month.ToString(), 2);
@@ -449,8 +444,7 @@ namespace CyteTor
         public static string Year()
         {
             string re = "";
-            DateTime t = new DateTime();
-            t = System.DateTime.Now;
+            DateTime t = System.DateTime.Now;
             re = t.Year.ToString();
             re = re + FillStringByZero(t.Month.ToString(), 2);
             re = re + FillStringByZero(t.Day.ToString(), 2);
@@ -463,8 +457,7 @@ namespace CyteTor
         public static string GeneralNow()
         {
             string re = "";
-            DateTime t = new DateTime();
-            t = System.DateTime.Now;
+            DateTime t = System.DateTime.Now;
             re = t.Year.ToString() + "-";
             re = re + FillStringByZero(t.Month.ToString(), 2) + "-";
             re = re + FillStringByZero(t.Day.ToString(), 2) + " ";
