@@ -29,13 +29,13 @@ namespace CyteTor
             excel.SheetsInNewWorkbook = 1;//只新建一个工作簿
             Excel.Workbook xBook = excel.Workbooks.Add(true);
 
-            String[] exelname = {"姓名","性别","民族","出生日期","身份证号","住址","签发机关","有效期限","刷卡时间"};
-            // Header titles are taken by position from exelname, so a table with more than ten
+            String[] columnTitles = {"姓名","性别","民族","出生日期","身份证号","住址","签发机关","有效期限","刷卡时间"};
+            // Header titles are taken by position from columnTitles, so a table with more than ten
             // columns indexes past its nine entries and throws.
             for (int j = 0; j < columnNum; j++)
             {
                 columnIndex++;
-                excel.Cells[rowIndex, columnIndex] = exelname[columnIndex-1];
+                excel.Cells[rowIndex, columnIndex] = columnTitles[columnIndex-1];
                 // Sets the text format on every cell of the sheet, so values written later, such
                 // as long ID numbers, stay as text rather than numbers.
                 excel.Cells.NumberFormat = " @ ";
@@ -84,11 +84,11 @@ namespace CyteTor
 
             // This header order differs from the full export, so it must match the column order of
             // the table passed in.
-            String[] exelname = { "姓名", "性别", "身份证号", "出生日期", "民族", "刷卡时间", "住址", "签发机关","有效期限" };
+            String[] columnTitles = { "姓名", "性别", "身份证号", "出生日期", "民族", "刷卡时间", "住址", "签发机关","有效期限" };
             for (int j = 0; j < columnNum; j++)
             {
                 columnIndex++;
-                excel.Cells[rowIndex, columnIndex] = exelname[j];
+                excel.Cells[rowIndex, columnIndex] = columnTitles[j];
             }
             columnIndex = 0;
             // Writes the first columnNum columns of the chosen row into sheet row 2, leaving the
