@@ -56,7 +56,7 @@ namespace Brivero.Draw
                 _printFooterHandler -= value;
             }
         }
-        private PrintPreviewDialog dlgPrintPreview2 = new PrintPreviewDialog();
+        private PrintPreviewDialog dlgPrintPreview = new PrintPreviewDialog();
         private PageSetupDialog dlgPageSetup = new PageSetupDialog();
         private Font _printFont;
         private float _printY;
@@ -85,22 +85,22 @@ namespace Brivero.Draw
             _printer = new PrintDocument();
             _printer.PrintPage += new PrintPageEventHandler(_printer_PrintPage);
             _printer.BeginPrint += new PrintEventHandler(_printer_BeginPrint);
-            dlgPrintPreview2.Document = _printer;
+            dlgPrintPreview.Document = _printer;
         }
         /// <summary>
-        /// n chooses the column-width layout (see printGridView). The single-argument constructor
-        /// leaves it at 0.
+        /// printflag chooses the column-width layout (see printGridView). The single-argument
+        /// constructor leaves it at 0.
         /// </summary>
-        public DataGridViewPrinter(DataGridView gv,int n)
+        public DataGridViewPrinter(DataGridView gv,int printflag)
         {
-            _printflag = n;
+            _printflag = printflag;
             this._gv = gv;
             _printHeaderHandler += new PrintHeaderFooterEventHandler(DataGridViewPrinter_OnPrintHeader);
             _printFooterHandler += new PrintHeaderFooterEventHandler(DataGridViewPrinter_OnPrintFooter);
             _printer = new PrintDocument();
             _printer.PrintPage += new PrintPageEventHandler(_printer_PrintPage);
             _printer.BeginPrint += new PrintEventHandler(_printer_BeginPrint);
-            dlgPrintPreview2.Document = _printer;
+            dlgPrintPreview.Document = _printer;
         }
         #endregion
 
@@ -193,7 +193,7 @@ namespace Brivero.Draw
         {
             // Only the preview is shown. Printing happens from the preview dialog's own print
             // button.
-            dlgPrintPreview2.ShowDialog();
+            dlgPrintPreview.ShowDialog();
         }
         #endregion
 
@@ -386,7 +386,7 @@ namespace Brivero.Draw
                                             e.Graphics.FillRectangle(Brushes.White, DataGridViewPrinter.cPrintX, _printY, e.MarginBounds.Width, e.MarginBounds.Bottom - _printY);
                                             e.Graphics.DrawLine(Pens.Black,
                                             DataGridViewPrinter.cPrintX,
-                                            _printY, (float)e.MarginBounds.Right,
+                                            _printY, e.MarginBounds.Right,
                                             _printY);
                                             e.HasMorePages = true;    // 表明页已打印完
                                             _currentPageIndex++;
@@ -417,7 +417,7 @@ namespace Brivero.Draw
                                         e.Graphics.FillRectangle(Brushes.White, DataGridViewPrinter.cPrintX, _printY, e.MarginBounds.Width, e.MarginBounds.Bottom - _printY);
                                         e.Graphics.DrawLine(Pens.Black,
                                         DataGridViewPrinter.cPrintX,
-                                        _printY, (float)e.MarginBounds.Right,
+                                        _printY, e.MarginBounds.Right,
                                         _printY);
                                         e.HasMorePages = true;    // 表明页已打印完
                                         _currentPageIndex++;
