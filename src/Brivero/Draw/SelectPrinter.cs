@@ -64,19 +64,19 @@ namespace Brivero.Draw
         public event PrintHeaderFooterEventHandler OnPrintHeader;
         public event PrintHeaderFooterEventHandler OnPrintFooter;
 
-        private PrintPreviewDialog dlgPrintPreview2 = new PrintPreviewDialog();
+        private PrintPreviewDialog dlgPrintPreview = new PrintPreviewDialog();
 
         //盛放每个表头的宽度
         Dictionary<int, float> _colWidthList=new Dictionary<int, float>();
 
-        /// <summary>
-        /// _printflag chooses which set of sample texts sizes the columns.
-        /// </summary>
         private int _colCountPrint = 0;
 
         //列宽是否已经计算完成
         private bool _colWidthFinished=false;
 
+        /// <summary>
+        /// _printflag chooses which set of sample texts sizes the columns.
+        /// </summary>
         private int _printflag;
         
 
@@ -87,38 +87,38 @@ namespace Brivero.Draw
         { 
             _gv = gv; 
             // 添加页眉及页脚的处理事件 
-            OnPrintHeader += new SelectPrinter.PrintHeaderFooterEventHandler(DataGridViewPrinter_OnPrintHeader); 
-            OnPrintFooter += new SelectPrinter.PrintHeaderFooterEventHandler(DataGridViewPrinter_OnPrintFooter); 
+            OnPrintHeader += new SelectPrinter.PrintHeaderFooterEventHandler(SelectPrinter_OnPrintHeader); 
+            OnPrintFooter += new SelectPrinter.PrintHeaderFooterEventHandler(SelectPrinter_OnPrintFooter); 
 
                 _printer = new PrintDocument();
                 _printer.PrintPage += new PrintPageEventHandler(_printer_PrintPage);
                 _printer.BeginPrint += new PrintEventHandler(_printer_BeginPrint);
-                dlgPrintPreview2.Document = _printer;
+                dlgPrintPreview.Document = _printer;
         }
 
         /// <summary>
-        /// With n 0 the layout has ten sampled columns, with 1 it has four, and any other value
-        /// gives eight.
+        /// With printflag 0 the layout has ten sampled columns, with 1 it has four, and any other
+        /// value gives eight.
         /// </summary>
-        public SelectPrinter(DataGridView gv, int n)
+        public SelectPrinter(DataGridView gv, int printflag)
         {
-            _printflag = n;
+            _printflag = printflag;
             _gv = gv;
             // 添加页眉及页脚的处理事件 
-            OnPrintHeader += new SelectPrinter.PrintHeaderFooterEventHandler(DataGridViewPrinter_OnPrintHeader);
-            OnPrintFooter += new SelectPrinter.PrintHeaderFooterEventHandler(DataGridViewPrinter_OnPrintFooter);
+            OnPrintHeader += new SelectPrinter.PrintHeaderFooterEventHandler(SelectPrinter_OnPrintHeader);
+            OnPrintFooter += new SelectPrinter.PrintHeaderFooterEventHandler(SelectPrinter_OnPrintFooter);
 
             _printer = new PrintDocument();
             _printer.PrintPage += new PrintPageEventHandler(_printer_PrintPage);
             _printer.BeginPrint += new PrintEventHandler(_printer_BeginPrint);
-            dlgPrintPreview2.Document = _printer;
+            dlgPrintPreview.Document = _printer;
         }
 
         /// <summary>
         /// Centred means left margin plus half the spare width. On an 800 wide margin with a 300
         /// wide title, the title starts 250 past the margin.
         /// </summary>
-        private float DataGridViewPrinter_OnPrintHeader(PrintPageEventArgs e)
+        private float SelectPrinter_OnPrintHeader(PrintPageEventArgs e)
         {
             // 在当前页输出页眉
             _printY = cPrintY;
@@ -131,7 +131,7 @@ namespace Brivero.Draw
             return _printY;
         }
 
-        private float DataGridViewPrinter_OnPrintFooter(PrintPageEventArgs e)
+        private float SelectPrinter_OnPrintFooter(PrintPageEventArgs e)
         {
             //在当前页输出页脚
             e.Graphics.DrawLine(Pens.Black, cPrintX, e.MarginBounds.Bottom, e.MarginBounds.Right, e.MarginBounds.Bottom);
@@ -190,7 +190,7 @@ namespace Brivero.Draw
 
         public void Print()
         {
-            dlgPrintPreview2.ShowDialog();
+            dlgPrintPreview.ShowDialog();
         }
 
 
@@ -217,8 +217,8 @@ namespace Brivero.Draw
             if (!_colWidthFinished)
             {
                 String[] s2 = { "姓名姓名姓", "1234567890123456781", "提示次数0", "西藏拉萨市北京中路宫前巷56号院18室西藏拉萨市北京中路宫前巷56号院18室" };
-                String[] s11 = { "姓名姓名姓", "性别", "民族族族", "2000-01-011", "1234567890123456781", "西藏拉萨市北京中路宫前巷56号院18室", "拉萨市公安局城关分局", "2004.10.27-2024.10.261", "", "2012-05-02 16:13:491" };
-                String[] s12 = { "姓名姓名姓", "1234567890123456781", "2000-01-011", "1234567890123456781", "1234567890123456781", "西藏拉萨市北京中路宫前巷56号院18室", "考场号0", "考试号0" };
+                String[] s1 = { "姓名姓名姓", "性别", "民族族族", "2000-01-011", "1234567890123456781", "西藏拉萨市北京中路宫前巷56号院18室", "拉萨市公安局城关分局", "2004.10.27-2024.10.261", "", "2012-05-02 16:13:491" };
+                String[] s3 = { "姓名姓名姓", "1234567890123456781", "2000-01-011", "1234567890123456781", "1234567890123456781", "西藏拉萨市北京中路宫前巷56号院18室", "考场号0", "考试号0" };
 
                 // Each width is the measured width of a sample text in the 7pt print font, not the
                 // grid's own column width.
@@ -226,8 +226,8 @@ namespace Brivero.Draw
                 {
                     for (int i = 0; i < 10; i++)
                     {
-                        float ab = e.Graphics.MeasureString(s11[i], _printFont).Width;             
-                        _colWidthList.Add(i,ab);//0允许显示10列
+                        float width = e.Graphics.MeasureString(s1[i], _printFont).Width;             
+                        _colWidthList.Add(i,width);//0允许显示10列
                     }
                 }
                 
@@ -236,8 +236,8 @@ namespace Brivero.Draw
                     for (int i = 0; i < 4; i++)
                     {
 
-                        float ab = e.Graphics.MeasureString(s2[i], _printFont).Width;
-                        _colWidthList.Add(i, ab);
+                        float width = e.Graphics.MeasureString(s2[i], _printFont).Width;
+                        _colWidthList.Add(i, width);
                     }
                 }
 
@@ -245,8 +245,8 @@ namespace Brivero.Draw
                 {
                     for (int i = 0; i < 8; i++)
                     {
-                        float ab = e.Graphics.MeasureString(s12[i], _printFont).Width;
-                        _colWidthList.Add(i, ab);
+                        float width = e.Graphics.MeasureString(s3[i], _printFont).Width;
+                        _colWidthList.Add(i, width);
                     }
                 }
 
@@ -257,11 +257,11 @@ namespace Brivero.Draw
             }                    
 
             //进行打印是定位用
-            float _printXX1= cPrintX;
-            float _printYY = _printY;
+            float printX= cPrintX;
+            float printY = _printY;
 
             //根据列宽计算对应单元格里的内容需要占用的行数最大值, 从1开始计算
-            int maxCharacters = 1;
+            int maxLines = 1;
 
 
             //遍历当前的表的所有列
@@ -275,74 +275,74 @@ namespace Brivero.Draw
 
 
                     //若宽度大于了当前列的宽度， 则打印行要变为多行
-                    _printYY = _printY;
+                    printY = _printY;
                     
                     if (e.Graphics.MeasureString(_printString, _printFont).Width > _colWidthList[col.Index])
                     {
-                        int n = 0;
+                        int lines = 0;
                         // Characters per header line is the column width divided by the width of
                         // one wide glyph. A 60 wide column with 10 wide glyphs takes 6 characters
                         // per line.
-                        int kk = (int)Math.Floor(_colWidthList[col.Index] / e.Graphics.MeasureString("正", _printFont).Width);
+                        int len = (int)Math.Floor(_colWidthList[col.Index] / e.Graphics.MeasureString("正", _printFont).Width);
                         
                         // At least one character is taken each pass, so the loop always shortens
                         // the string and ends.
-                        if (kk == 0) kk = 1;
+                        if (len == 0) len = 1;
                         while (_printString.Length > 0)
                         {
-                            n++;
+                            lines++;
 
-                            string s =_printString.Substring(0, kk > _printString.Length ? _printString.Length : kk); 
+                            string s =_printString.Substring(0, len > _printString.Length ? _printString.Length : len); 
 
-                            e.Graphics.DrawString(s, _printFont, Brushes.Black, _printXX1, _printYY);
+                            e.Graphics.DrawString(s, _printFont, Brushes.Black, printX, printY);
 
                             _printString = _printString.Substring(s.Length);
 
                             //向下累积
-                            _printYY = _printYY + e.Graphics.MeasureString("正", _printFont).Height;
+                            printY = printY + e.Graphics.MeasureString("正", _printFont).Height;
                         } 
 
 
                         // The header height is set by whichever header wrapped onto the most
                         // lines.
-                        if (n > maxCharacters) maxCharacters = n;//每次要选取这次打印的行数最大的单元格
-                        _printXX1 = _printXX1 + _colWidthList[col.Index];
+                        if (lines > maxLines) maxLines = lines;//每次要选取这次打印的行数最大的单元格
+                        printX = printX + _colWidthList[col.Index];
                     }
                     else
                     {
-                        e.Graphics.DrawString(_printString, _printFont, Brushes.Black, _printXX1, _printYY);
+                        e.Graphics.DrawString(_printString, _printFont, Brushes.Black, printX, printY);
                        
-                        _printXX1 = _printXX1 + _colWidthList[col.Index];
+                        printX = printX + _colWidthList[col.Index];
                     }
                 }
             }
 
-            float _printHeadHeight = e.Graphics.MeasureString("正", _printFont).Height * maxCharacters;
+            float headHeight = e.Graphics.MeasureString("正", _printFont).Height * maxLines;
 
             //打印表头
-            float _printXX = cPrintX;
+            float frameX = cPrintX;
             foreach (DataGridViewColumn col in _gv.Columns)
             {
                 if (col.Visible)
                 {
                     // Frames start 2 above the text's Y so the box encloses the text drawn at
                     // _printY.
-                    e.Graphics.DrawRectangle(Pens.Black, _printXX, _printY - 2, _colWidthList[col.Index], _printHeadHeight);
+                    e.Graphics.DrawRectangle(Pens.Black, frameX, _printY - 2, _colWidthList[col.Index], headHeight);
 
-                    _printXX = _printXX + _colWidthList[col.Index];  
+                    frameX = frameX + _colWidthList[col.Index];  
                 }
             }
 
-            _printY = _printY + _printHeadHeight ;
+            _printY = _printY + headHeight ;
 
             //上一页打印的记录到了第_lastPageRowIndex后面再打印
             for (int i = _lastPageRowIndex; i < _gv.SelectedRows.Count; i++)
             {
 
                 //遍历前初始化
-                _printXX1 = cPrintX;
+                printX = cPrintX;
 
-                maxCharacters = 1;
+                maxLines = 1;
 
                 //本行图片的最大高度
                 int imageHeight = 0;
@@ -353,7 +353,7 @@ namespace Brivero.Draw
                     //如果当前列是被显示的，将这一列写出到_printString等待输出
                     if (col.Visible)
                     {
-                        _printYY = _printY;
+                        printY = _printY;
                         // Only selected rows are printed, in the order of SelectedRows.
                         DataGridViewRow Row = _gv.SelectedRows[i];
                         //如果当前行不是新行
@@ -368,12 +368,12 @@ namespace Brivero.Draw
 
                                 if (MyImage != null)
                                 {
-                                    e.Graphics.DrawImage(MyImage, _printXX1, _printYY);
+                                    e.Graphics.DrawImage(MyImage, printX, printY);
 
                                     imageHeight = MyImage.Height > imageHeight ? MyImage.Height : imageHeight;
                                 }
 
-                                 _printXX1 = _printXX1 + _colWidthList[col.Index];
+                                 printX = printX + _colWidthList[col.Index];
 
                             }
 
@@ -387,19 +387,19 @@ namespace Brivero.Draw
                                 //判断字符长度是否大于列宽度
                                 if (e.Graphics.MeasureString(_printString, _printFont).Width > _colWidthList[col.Index])
                                 {
-                                    int n = 0;
+                                    int lines = 0;
 
                                     //计算在当前字体下需要输出的字母个数
-                                    int kk = (int)Math.Floor(_colWidthList[col.Index] / e.Graphics.MeasureString("是", _printFont).Width);
-                                    if (kk == 0) kk = 1;
+                                    int len = (int)Math.Floor(_colWidthList[col.Index] / e.Graphics.MeasureString("是", _printFont).Width);
+                                    if (len == 0) len = 1;
 
                                     //逐段打印
                                     while (_printString.Length > 0)
                                     {
-                                        n++;
+                                        lines++;
 
                                         //如果Y方向越界了, 说明本页已经打印不下了, 需要分配下一页
-                                        if ( _printYY +e.Graphics.MeasureString("正", _printFont).Height  > e.MarginBounds.Bottom )
+                                        if ( printY +e.Graphics.MeasureString("正", _printFont).Height  > e.MarginBounds.Bottom )
                                         {
                                             //补足一定的行
                                             e.Graphics.FillRectangle(Brushes.White, cPrintX, _printY, e.MarginBounds.Width, e.MarginBounds.Bottom - _printY);
@@ -418,26 +418,26 @@ namespace Brivero.Draw
 
                                         }
 
-                                        String ssttt = _printString.Substring(0, kk > _printString.Length ? _printString.Length : kk);
-                                        e.Graphics.DrawString(ssttt, _printFont, Brushes.Black, _printXX1, _printYY);
+                                        String s = _printString.Substring(0, len > _printString.Length ? _printString.Length : len);
+                                        e.Graphics.DrawString(s, _printFont, Brushes.Black, printX, printY);
 
-                                       _printString = _printString.Substring(ssttt.Length);
+                                       _printString = _printString.Substring(s.Length);
 
                                         //向下打印
-                                        _printYY = _printYY + e.Graphics.MeasureString("正", _printFont).Height;
+                                        printY = printY + e.Graphics.MeasureString("正", _printFont).Height;
                                     }
 
                                     //选取最大的行数作为每行打印所需要的行数
-                                    maxCharacters = n > maxCharacters ? n : maxCharacters;
+                                    maxLines = lines > maxLines ? lines : maxLines;
 
-                                    _printXX1 = _printXX1 + _colWidthList[col.Index];
+                                    printX = printX + _colWidthList[col.Index];
                                 }
 
                                 //若没有越界， 则工作正常进行
                                 else
                                 {
                                     //判断如果下一行越界, 则分页处理
-                                    if (_printYY + e.Graphics.MeasureString("正", _printFont).Height  > e.MarginBounds.Bottom )
+                                    if (printY + e.Graphics.MeasureString("正", _printFont).Height  > e.MarginBounds.Bottom )
                                     {
                                         //解决打印边缘出现重影问题
                                         e.Graphics.FillRectangle(Brushes.White, cPrintX, _printY, e.MarginBounds.Width, e.MarginBounds.Bottom - _printY);
@@ -451,9 +451,9 @@ namespace Brivero.Draw
                                         return;
                                     }
 
-                                    e.Graphics.DrawString(_printString, _printFont, Brushes.Black, _printXX1, _printYY);
+                                    e.Graphics.DrawString(_printString, _printFont, Brushes.Black, printX, printY);
 
-                                    _printXX1 = _printXX1 + _colWidthList[col.Index];
+                                    printX = printX + _colWidthList[col.Index];
                                 }
                             }
                         }
@@ -462,21 +462,21 @@ namespace Brivero.Draw
 
 
                 //计算这次打印用的行的高度
-                float RowHeight = e.Graphics.MeasureString("正", _printFont).Height * maxCharacters;
+                float RowHeight = e.Graphics.MeasureString("正", _printFont).Height * maxLines;
 
                //图片的高度与文字的高度哪一个大选择哪一个-----这些高度作为画线的标准
                 RowHeight = RowHeight > imageHeight ? RowHeight : imageHeight;
 
-                _printXX1 = cPrintX;
+                printX = cPrintX;
 
                 foreach (DataGridViewColumn col in _gv.Columns)
                 {
                     if (col.Visible)
                     { 
                         // Cell frames are drawn after the text, once the row height is known.
-                        e.Graphics.DrawRectangle(Pens.Black, _printXX1, _printY - 2, _colWidthList[col.Index], RowHeight);
+                        e.Graphics.DrawRectangle(Pens.Black, printX, _printY - 2, _colWidthList[col.Index], RowHeight);
 
-                        _printXX1 = _printXX1 + _colWidthList[col.Index];
+                        printX = printX + _colWidthList[col.Index];
                     }
                 }
 
