@@ -279,7 +279,7 @@ namespace Brivero.Draw
                     if (testWidth > _colWidthList[col.Index])
                     {
                         //如果内容长度大于列定义的最大长度，则需要根据列宽进行换行处理
-                        int currenColLines = 0;//当前列行数计数
+                        int currentColLines = 0;//当前列行数计数
                         // len is how many wide characters fit in the column. For example, a 60pt
                         // column with 9pt glyphs gives 6 characters per line. It is clamped to 1
                         // so the wrap loop always moves forward.
@@ -287,7 +287,7 @@ namespace Brivero.Draw
                         len = len == 0 ? 1 : len;
                         while (_printString.Length > 0)
                         {
-                            currenColLines++;
+                            currentColLines++;
                             string iter = _printString.Substring(0, len > _printString.Length ? _printString.Length : len);
 
                             _printString = _printString.Substring(iter.Length);
@@ -297,7 +297,7 @@ namespace Brivero.Draw
                             printY = printY + e.Graphics.MeasureString("正", _printFont).Height;
                         }
                         //判断最大行数
-                        maxLineByRow = currenColLines > maxLineByRow ? currenColLines : maxLineByRow;
+                        maxLineByRow = currentColLines > maxLineByRow ? currentColLines : maxLineByRow;
                         cPrintX = cPrintX + _colWidthList[col.Index];
                     }
                     else
@@ -373,12 +373,12 @@ namespace Brivero.Draw
                                 if (testWidth > _colWidthList[col.Index])
                                 {
                                     //如果内容长度大于列定义的最大长度，则需要根据列宽进行换行处理
-                                    int currenColLines = 0;//当前列行数计数
+                                    int currentColLines = 0;//当前列行数计数
                                     int len = (int)Math.Floor(_colWidthList[col.Index] / e.Graphics.MeasureString("是", _printFont).Width);
                                     len = len == 0 ? 1 : len;
                                     while (_printString.Length > 0)
                                     {
-                                        currenColLines++;
+                                        currentColLines++;
                                         string iter = _printString.Substring(0, len > _printString.Length ? _printString.Length : len);
                                         //解决最后一行可能出现无法写入的情况(超出打印范围啦)
                                         if (printY + e.Graphics.MeasureString("正", _printFont).Height > e.MarginBounds.Bottom)
@@ -405,7 +405,7 @@ namespace Brivero.Draw
                                         printY = printY + e.Graphics.MeasureString("正", _printFont).Height;
                                     }
                                     //判断最大行数
-                                    maxLineByRow = currenColLines > maxLineByRow ? currenColLines : maxLineByRow;
+                                    maxLineByRow = currentColLines > maxLineByRow ? currentColLines : maxLineByRow;
                                     cPrintX = cPrintX + _colWidthList[col.Index];
                                 }
                                 else
